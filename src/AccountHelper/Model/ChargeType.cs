@@ -1,0 +1,8 @@
+namespace AccountHelper.Model
+{
+    public enum ChargeType
+    {
+        Cost,
+        Charge
+    }
+}

@@ -1,0 +1,12 @@
+namespace AccountHelper.Model
+{
+    public enum MenuType
+    {
+        New,
+        Chart,
+        Setting,
+        About,
+        Account,
+        Mail
+    }
+}
