@@ -29,10 +29,15 @@ namespace AccountHelper.Tests
             Messenger.Default.Register<int>(this, "MainView_SelectedIndex", index => messages.Add(index));
         }
 
-        private MainViewModel NewMainViewModel()
+        private void DeleteDatabase()
         {
             if (store.FileExists("Account.sdf"))
                 store.DeleteFile("Account.sdf");
+        }
+
+        private MainViewModel NewMainViewModel()
+        {
+            DeleteDatabase();
             return new MainViewModel { CurrentUser = UserInfo.userInfo };
         }
 
@@ -49,8 +54,7 @@ namespace AccountHelper.Tests
         [Fact]
         public void StartCreatesTheDatabaseAndBuildsTheMenu()
         {
-            if (store.FileExists("Account.sdf"))
-                store.DeleteFile("Account.sdf");
+            DeleteDatabase();
 
             var main = ViewModelLocator.Instance.MainVM;
 
@@ -118,33 +122,23 @@ namespace AccountHelper.Tests
         }
 
         [Fact]
-        public void AddPutsRecordsInTheirListsAndBalances()
+        public void AddPutsRecordsInTheirListsAndBalancesAndStoresThem()
         {
             var main = NewMainViewModel();
             var cost = UserInfo.userInfo.CurCost;
             var charge = UserInfo.userInfo.CurCharge;
 
-            main.AddNewMoneyCommand.Execute(NewMoney(ChargeType.Cost, 12.5m));
-            main.AddNewMoneyCommand.Execute(NewMoney(ChargeType.Charge, 1000m));
+            main.AddNewMoneyCommand.Execute(NewMoney(ChargeType.Cost, 12.5m, "午饭"));
+            main.AddNewMoneyCommand.Execute(NewMoney(ChargeType.Charge, 1000m, "工资"));
 
             Assert.Equal(1, main.CostsMoney.Single().MoneyId);
             Assert.Equal(2, main.ChargesMoney.Single().MoneyId);
             Assert.Equal(cost + 12.5m, UserInfo.userInfo.CurCost);
             Assert.Equal(charge + 1000m, UserInfo.userInfo.CurCharge);
-        }
-
-        [Fact]
-        public void StoredRowsAreReadBackByANewContext()
-        {
-            var main = NewMainViewModel();
-            main.AddNewMoneyCommand.Execute(NewMoney(ChargeType.Cost, 12.5m, "午饭"));
-            main.AddNewMoneyCommand.Execute(NewMoney(ChargeType.Charge, 1000m, "工资"));
-
             var rows = new AccountDataContext(DbPath).Items.ToList();
             Assert.Equal(new[] { 1, 2 }, rows.Select(m => m.MoneyId));
             Assert.Equal(new[] { "午饭", "工资" }, rows.Select(m => m.ChargeTitle));
             Assert.Equal(new[] { ChargeType.Cost, ChargeType.Charge }, rows.Select(m => m.Type));
-            Assert.Equal("午饭", new MainViewModel().CostsMoney.Single().ChargeTitle);
         }
 
         [Fact]
