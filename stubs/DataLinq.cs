@@ -80,6 +80,11 @@ namespace System.Data.Linq
     public class Table<T> : IEnumerable<T>, ITable
     {
         private static readonly XmlSerializer serializer = new XmlSerializer(typeof(List<T>));
+        private static readonly PropertyInfo generatedKey = typeof(T).GetProperties().FirstOrDefault(p =>
+        {
+            var column = p.GetCustomAttribute<ColumnAttribute>();
+            return column != null && column.IsPrimaryKey && column.IsDbGenerated;
+        });
         private readonly List<T> rows;
         private readonly List<T> inserts = new List<T>();
         private readonly List<T> deletes = new List<T>();
@@ -102,15 +107,11 @@ namespace System.Data.Linq
         void ITable.Submit(Stream stream)
         {
             // 新行的自增主键：已存主键的最大值加一
-            var key = typeof(T).GetProperties().FirstOrDefault(p =>
-            {
-                var column = p.GetCustomAttribute<ColumnAttribute>();
-                return column != null && column.IsPrimaryKey && column.IsDbGenerated;
-            });
+            var lastKey = generatedKey == null ? 0 : rows.Select(r => (int)generatedKey.GetValue(r)).DefaultIfEmpty().Max();
             foreach (var row in inserts)
             {
-                if (key != null)
-                    key.SetValue(row, rows.Select(r => (int)key.GetValue(r)).DefaultIfEmpty().Max() + 1);
+                if (generatedKey != null)
+                    generatedKey.SetValue(row, ++lastKey);
                 rows.Add(row);
             }
             rows.RemoveAll(deletes.Contains);
