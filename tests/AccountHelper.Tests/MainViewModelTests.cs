@@ -66,7 +66,7 @@ namespace AccountHelper.Tests
         }
 
         [Fact]
-        public void TabsLoadTheirRecordsOnlyWhenEmpty()
+        public void TabsLoadTheStoredRecords()
         {
             NewMainViewModel().AddNewMoneyCommand.Execute(NewMoney(ChargeType.Cost, 10));
             var main = new MainViewModel();
@@ -78,16 +78,20 @@ namespace AccountHelper.Tests
             main.SelectIndex = 0;
             main.SelectIndex = 3;
             Assert.Empty(main.ChargesMoney);
+            main.AddNewMoneyCommand.Execute(NewMoney(ChargeType.Charge, 50));
             main.SelectIndex = 2;
-            Assert.Equal(100m, main.ChargesMoney.Single().Amount);
+            Assert.Equal(new[] { 100m, 50m }, main.ChargesMoney.Select(m => m.Amount));
             Assert.Equal(new[] { true, false }, busy);
 
             var costs = main.CostsMoney;
+            var changed = new List<string>();
+            main.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             main.SelectIndex = 1;
             Assert.Same(costs, main.CostsMoney);
             costs.Clear();
             main.SelectIndex = 1;
             Assert.Equal(10m, main.CostsMoney.Single().Amount);
+            Assert.Single(changed, "CostsMoney");
         }
 
         [Fact]
@@ -176,6 +180,19 @@ namespace AccountHelper.Tests
             var stored = new AccountDataContext(DbPath).Items.Single(m => m.MoneyId == 2);
             Assert.Equal(25m, stored.Amount);
             Assert.Equal(new DateTime(2026, 12, 2), stored.ChargeDate);
+
+            // 改变类型：记录按原金额移到另一列表及余额
+            var charge = UserInfo.userInfo.CurCharge;
+            main.UpdateCommand.Execute(new Money { MoneyId = 1, Type = ChargeType.Charge, Amount = 30m, ChargeTitle = "红包", ChargeDate = new DateTime(2026, 12, 1) });
+            Assert.Equal(new[] { 2 }, main.CostsMoney.Select(m => m.MoneyId));
+            Assert.Equal(new[] { 1 }, main.ChargesMoney.Select(m => m.MoneyId));
+            Assert.Equal(cost - 5m, UserInfo.userInfo.CurCost);
+            Assert.Equal(charge + 30m, UserInfo.userInfo.CurCharge);
+            main.UpdateCommand.Execute(new Money { MoneyId = 1, Type = ChargeType.Cost, Amount = 30m, ChargeTitle = "红包", ChargeDate = new DateTime(2026, 12, 1) });
+            Assert.Equal(new[] { 2, 1 }, main.CostsMoney.Select(m => m.MoneyId));
+            Assert.Empty(main.ChargesMoney);
+            Assert.Equal(cost + 25m, UserInfo.userInfo.CurCost);
+            Assert.Equal(charge, UserInfo.userInfo.CurCharge);
         }
 
         [Fact]

@@ -25,6 +25,7 @@ namespace AccountHelper.ViewModel
         private BitmapImage _profileImage;
         private AccountDataContext db;
         private int selectIndex;
+        private bool isChargeLoaded;
 
         public User CurrentUser
         {
@@ -80,7 +81,7 @@ namespace AccountHelper.ViewModel
                             LoadCost();
                         break;
                     case 2:
-                        if (ChargesMoney == null || ChargesMoney.Count == 0)
+                        if (!isChargeLoaded)
                         {
                             GlobalLoading.Instance.IsBusy = true;
                             LoadCharge();
@@ -304,6 +305,24 @@ namespace AccountHelper.ViewModel
                                                                    if (item != null)
                                                                    {
                                                                        //更新显示列表及账户余额
+                                                                       //类型改变时，先按原金额将记录移到另一列表及余额
+                                                                       if (item.Type != p.Type)
+                                                                       {
+                                                                           if (item.Type == ChargeType.Charge)
+                                                                           {
+                                                                               ChargesMoney.Remove(item);
+                                                                               CostsMoney.Add(item);
+                                                                               UserInfo.userInfo.CurCharge -= item.Amount;
+                                                                               UserInfo.userInfo.CurCost += item.Amount;
+                                                                           }
+                                                                           else
+                                                                           {
+                                                                               CostsMoney.Remove(item);
+                                                                               ChargesMoney.Add(item);
+                                                                               UserInfo.userInfo.CurCost -= item.Amount;
+                                                                               UserInfo.userInfo.CurCharge += item.Amount;
+                                                                           }
+                                                                       }
                                                                        int index = ChargesMoney.IndexOf(item) >= 0 ? ChargesMoney.IndexOf(item) : CostsMoney.IndexOf(item);
                                                                        if (p.Type == ChargeType.Charge)
                                                                        {
@@ -465,6 +484,7 @@ namespace AccountHelper.ViewModel
             {
                 ChargesMoney.Add(item);
             }
+            isChargeLoaded = true;
         }
 
         private void LoadCost()
@@ -473,6 +493,7 @@ namespace AccountHelper.ViewModel
 
             var lstRecord = db.Items.Cast<Money>().Where(m => m.Type == ChargeType.Cost);
             CostsMoney = new ObservableCollection<Money>(lstRecord);
+            RaisePropertyChanged(() => CostsMoney);
         }
 
         /// <summary>
