@@ -479,7 +479,7 @@ namespace AccountHelper.ViewModel
                 ChargesMoney.Clear();
 
             //进椎本地数据
-            var s = db.Items.Cast<Money>().Where(m => m.Type == ChargeType.Charge);
+            var s = db.Items.Where(m => m.Type == ChargeType.Charge);
             foreach (var item in s)
             {
                 ChargesMoney.Add(item);
@@ -491,7 +491,7 @@ namespace AccountHelper.ViewModel
         {
             //进椎本地数据
 
-            var lstRecord = db.Items.Cast<Money>().Where(m => m.Type == ChargeType.Cost);
+            var lstRecord = db.Items.Where(m => m.Type == ChargeType.Cost);
             CostsMoney = new ObservableCollection<Money>(lstRecord);
             RaisePropertyChanged(() => CostsMoney);
         }
@@ -504,7 +504,7 @@ namespace AccountHelper.ViewModel
         {
             //跳转至编辑页并显示详细信息
             ViewModelLocator.Instance.NewChargeVM.ChargeTitle = p.ChargeTitle;
-            ViewModelLocator.Instance.NewChargeVM.DtDate = Convert.ToDateTime(p.ChargeDate);
+            ViewModelLocator.Instance.NewChargeVM.DtDate = p.ChargeDate;
             ViewModelLocator.Instance.NewChargeVM.MAmount = p.Amount;
             if (p.Type == ChargeType.Charge)
             {
