@@ -479,8 +479,8 @@ namespace AccountHelper.ViewModel
                 ChargesMoney.Clear();
 
             //进椎本地数据
-            var s = db.Items.Where(m => m.Type == ChargeType.Charge);
-            foreach (var item in s)
+            var lstRecord = db.Items.Where(m => m.Type == ChargeType.Charge);
+            foreach (var item in lstRecord)
             {
                 ChargesMoney.Add(item);
             }
